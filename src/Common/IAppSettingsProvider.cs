@@ -1,0 +1,12 @@
+namespace SnagitCommonDotNet.Settings
+{
+    /// <summary>
+    /// Holds the application's settings and saves them.
+    /// </summary>
+    public interface IAppSettingsProvider
+    {
+        AppSettings Settings { get; }
+
+        void Save();
+    }
+}

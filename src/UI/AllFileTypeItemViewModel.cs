@@ -1,0 +1,9 @@
+namespace Library.UI
+{
+    /// <summary>
+    /// All files of the library.
+    /// </summary>
+    public class AllFileTypeItemViewModel : CategoryItemViewModel
+    {
+    }
+}

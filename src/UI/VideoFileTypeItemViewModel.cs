@@ -1,0 +1,9 @@
+namespace Library.UI
+{
+    /// <summary>
+    /// Video files of the library.
+    /// </summary>
+    public class VideoFileTypeItemViewModel : CategoryItemViewModel
+    {
+    }
+}
