@@ -28,16 +28,21 @@ namespace Library.WindowsSearch
 
             for (int i = 0; i < _fileTypes.Length; i++)
             {
-                // A null entry adds nothing; if the last entry is null a trailing " OR " is left
-                // behind.
+                // A null entry adds nothing, and " OR " goes only between two conditions.
                 if (_fileTypes[i] != null)
                 {
-                    where += $"{Properties.FileExtension} = " + WindowsSearchSqlHelper.QuoteAndEscapedSqlString(_fileTypes[i].Extension);
-                    if (i != _fileTypes.Length - 1)
+                    if (where.Length > 0)
                     {
                         where += " OR ";
                     }
+                    where += $"{Properties.FileExtension} = " + WindowsSearchSqlHelper.QuoteAndEscapedSqlString(_fileTypes[i].Extension);
                 }
+            }
+
+            // With no file type given the fragment stays valid SQL and matches no library file.
+            if (where.Length == 0)
+            {
+                where = $"{Properties.FileExtension} IS NULL";
             }
 
             // Step captures are marked by a keyword, so excluding that keyword keeps them out of

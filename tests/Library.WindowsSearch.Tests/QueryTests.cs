@@ -89,6 +89,15 @@ namespace Library.WindowsSearch.Tests
         }
 
         [Fact]
+        public void MediaTypeCriteria_LeaveOutNullTypes()
+        {
+            var query = new LibraryQuery(Store(LibraryStoreStatus.EnabledFullFunctionality, @"C:\Library", Paths(0), new List<string>()).Object);
+
+            Assert.Equal("(SYSTEM.FILEEXTENSION = '.png')", query.CreateMediaTypeSearchCriteria(new[] { FileType.PNG, null }, false).GetWhereSql());
+            Assert.Equal("(SYSTEM.FILEEXTENSION IS NULL)", query.CreateMediaTypeSearchCriteria(new FileType[] { null }, false).GetWhereSql());
+        }
+
+        [Fact]
         public async Task Queries_OfDisabledStore_AreEmptyAndRunNothing()
         {
             var queries = new List<string>();
