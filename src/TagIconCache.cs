@@ -1,6 +1,6 @@
 using Library.UI;
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Threading;
@@ -23,9 +23,9 @@ namespace Library.WindowsSearch
         }
 
         /// <summary>
-        /// A plain Dictionary: filled on a pool thread and read by GetIconForTag, with no lock.
+        /// Filled on pool threads and read by GetIconForTag on the UI thread, so it is concurrent.
         /// </summary>
-        private Dictionary<(TagPrefix, string), BitmapSource> _cache = new Dictionary<(TagPrefix, string), BitmapSource>();
+        private ConcurrentDictionary<(TagPrefix, string), BitmapSource> _cache = new ConcurrentDictionary<(TagPrefix, string), BitmapSource>();
 
         private string GetTagPath(TagPrefix prefix, string tag)
         {
