@@ -255,20 +255,27 @@ namespace Library.WindowsSearch
                     // Saved before indexing, so the new folder is kept even if indexing throws.
                     SaveSettings();
 
-                    EnsureLibraryIndexed();
-
-                    InvokeChangeEvent(new LibraryStoreChangedEventArgs { DirectoryChanged = true });
-                    Application.Current?.Dispatcher.Invoke(() =>
+                    try
                     {
-                        _libraryStoreChangeNotifier.StoreDirectoryChanged();
-                        _fallbackLibraryStoreChangeNotifier?.StoreDirectoryChanged();
-                        EnableStatusWatching = lastEnableStatusWatching;
-                        // Refresh follows the restore of the flag so the new status is read for
-                        // the new folder.
-                        _statusWatcher.Refresh();
-                    });
+                        EnsureLibraryIndexed();
+                    }
+                    finally
+                    {
+                        // The new folder is already kept, so listeners, notifiers and status
+                        // watching follow it even when indexing throws.
+                        InvokeChangeEvent(new LibraryStoreChangedEventArgs { DirectoryChanged = true });
+                        Application.Current?.Dispatcher.Invoke(() =>
+                        {
+                            _libraryStoreChangeNotifier.StoreDirectoryChanged();
+                            _fallbackLibraryStoreChangeNotifier?.StoreDirectoryChanged();
+                            EnableStatusWatching = lastEnableStatusWatching;
+                            // Refresh follows the restore of the flag so the new status is read for
+                            // the new folder.
+                            _statusWatcher.Refresh();
+                        });
 
-                    _libraryLocation.TrackCurrentLocation(_libraryDirectory);
+                        _libraryLocation.TrackCurrentLocation(_libraryDirectory);
+                    }
                 }
             }
         }
