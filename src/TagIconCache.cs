@@ -46,11 +46,10 @@ namespace Library.WindowsSearch
             {
                 // Cancellation is checked once per item; icons already loaded stay cached.
                 cancellationToken.ThrowIfCancellationRequested();
-               if (item is TagItemViewModel)
-               {
-                    TagItemViewModel tag = (TagItemViewModel)item;
+                if (item is TagItemViewModel tag)
+                {
                     CacheTag(tag.Prefix, tag.Name);
-               }
+                }
             }
         }
 
