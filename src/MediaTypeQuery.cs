@@ -87,7 +87,7 @@ namespace Library.WindowsSearch
                                                 // Example: keyword prefix with colon plus "true",
                                                 // matched without regard to case, marks one step
                                                 // capture.
-                                                if (Enumerable.OfType<string>(values).Any(keywordStr => keywordStr.Equals(TagPrefix.StepCapture.PrefixWithColon + "true", StringComparison.OrdinalIgnoreCase)))
+                                                if (values.OfType<string>().Any(keywordStr => keywordStr.Equals(TagPrefix.StepCapture.PrefixWithColon + "true", StringComparison.OrdinalIgnoreCase)))
                                                 {
                                                     stepCaptureCount++;
                                                 }
