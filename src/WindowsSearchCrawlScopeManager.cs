@@ -19,12 +19,11 @@ namespace Library.WindowsSearch
         {
             if (WindowsSearchService.IsRunning())
             {
-                var searchManager = new CSearchManagerClass() as ISearchManager;
+                var searchManager = new CSearchManagerClass();
                 try
                 {
                     var catalog = searchManager.GetCatalog("SystemIndex");
-                    var catalogManager = catalog as ISearchCatalogManager;
-                    _crawlScopeManager = catalogManager.GetCrawlScopeManager();
+                    _crawlScopeManager = catalog.GetCrawlScopeManager();
                     return _crawlScopeManager != null;
                 }
                 catch (Exception)
@@ -67,8 +66,8 @@ namespace Library.WindowsSearch
                             // duplicate rules.
                             if (_crawlScopeManager.IncludedInCrawlScope(folder) == 0)
                             {
-                                // The three 1 arguments are passed as given to AddUserScopeRule.
-                                _crawlScopeManager.AddUserScopeRule(folder, 1, 1, 1);
+                                // An include rule that overrides the rules of the folder's children.
+                                _crawlScopeManager.AddUserScopeRule(folder, 1, 1, (uint)_FOLLOW_FLAGS.FF_INDEXCOMPLEXURLS);
                                 commit = true;
                             }
                         }
