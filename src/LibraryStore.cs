@@ -108,8 +108,7 @@ namespace Library.WindowsSearch
 
         public void LoadSettings()
         {
-            string libraryDirectory = GetLibraryDirectoryFromPriorityOrder();
-            LibraryDirectory = libraryDirectory;
+            LibraryDirectory = GetLibraryDirectoryFromPriorityOrder();
         }
 
         /// <summary>
@@ -169,10 +168,9 @@ namespace Library.WindowsSearch
             // The last indexed folder is kept in the registry so the reindex below runs only when
             // the folder really changed.
             string originalLocation = _registryConfig.GetValue(StringItem.IndexedLibraryLocation);
-            string libraryDirectory = _libraryDirectory;
             // The match ignores case, as Windows paths do, so a change of case alone triggers no
             // reindex.
-            if (string.IsNullOrEmpty(libraryDirectory) || libraryDirectory.Equals(originalLocation, StringComparison.InvariantCultureIgnoreCase))
+            if (string.IsNullOrEmpty(_libraryDirectory) || _libraryDirectory.Equals(originalLocation, StringComparison.InvariantCultureIgnoreCase))
             {
                 return;
             }
@@ -183,7 +181,7 @@ namespace Library.WindowsSearch
             {
                 // Only top-level library files are touched; subfolders such as .metadata are left
                 // out.
-                foreach (string path in _directory.GetFiles(libraryDirectory, "*", SearchOption.TopDirectoryOnly).Where(LibraryUtils.IsLibraryFile))
+                foreach (string path in _directory.GetFiles(_libraryDirectory, "*", SearchOption.TopDirectoryOnly).Where(LibraryUtils.IsLibraryFile))
                 {
                     // Setting the flag and then clearing it leaves the attributes as they were,
                     // yet marks each file changed for the indexer.
