@@ -6,9 +6,9 @@ namespace Library.WindowsSearch
     /// </summary>
     internal sealed class MediaTypeSearchCriteria : IMediaTypeSearchCriteria
     {
-        public MediaTypeSearchCriteria(FileType[] fileType, bool filterOutProjects = false)
+        public MediaTypeSearchCriteria(FileType[] fileTypes, bool filterOutProjects = false)
         {
-            _fileTypes = fileType;
+            _fileTypes = fileTypes;
             _filterOutProjects = filterOutProjects;
         }
 
